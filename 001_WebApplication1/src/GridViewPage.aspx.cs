@@ -93,7 +93,7 @@ namespace WebApplication1
         }
 
         /// <summary>
-        /// Builds a new list of 72 entries on every call, so nothing persists between requests.
+        /// Builds a new list of 64 entries on every call, so nothing persists between requests.
         /// Dates are relative to the current time, e.g. AddDays(-7) is one week before the request.
         /// </summary>
         private List<FunClass> GetData()
@@ -101,7 +101,7 @@ namespace WebApplication1
             List<FunClass> _alist = new List<FunClass>();
 
             // With the list empty, Count + Count + 1 is 1, and each later Count + 1 continues from
-            // there, so ids run 1 to 72.
+            // there, so ids run 1 to 64.
             _alist.Add(new FunClass((_alist.Count + _alist.Count + 1), "testing", 10, DateTime.Now.AddDays(-7), 1));
             _alist.Add(new FunClass((_alist.Count + 1), "testing", 107, DateTime.Now.AddDays(-17), 6));
             _alist.Add(new FunClass((_alist.Count + 1), "fun times", 710, DateTime.Now.AddDays(-72), 7));

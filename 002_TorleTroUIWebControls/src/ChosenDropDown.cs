@@ -3,6 +3,9 @@ using System.Collections;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 
+[assembly: WebResource("TorleTro.UI.Resources.Common.Javascript.Chosen.js", "text/javascript")]
+[assembly: WebResource("TorleTro.UI.Resources.Common.Style.Chosen.css", "text/css")]
+
 namespace TorleTro.UI.WebControls
 {
     [ToolboxData("<{0}:ChosenDropDown runat=\"server\"></{0}:ChosenDropDown>")]
@@ -20,6 +23,12 @@ namespace TorleTro.UI.WebControls
         {
             list = new DropDownList();
             multiField = new HiddenField();
+            list.SelectedIndexChanged += new EventHandler(list_SelectedIndexChanged);
+        }
+
+        private void list_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            if (SelectedIndexChanged != null) SelectedIndexChanged(this, e);
         }
 
         private void Page_Init(object sender, EventArgs e)
@@ -98,11 +107,11 @@ namespace TorleTro.UI.WebControls
                         if (holden != '') {                            
                             var array = holden.split(',')
                             itemVex.val(array);
-                            itemVex.trigger('liszt:updated');
+                            itemVex.trigger('chosen:updated');
                         }
                         else {
                             itemVex.val([]);
-                            itemVex.trigger('liszt:updated');
+                            itemVex.trigger('chosen:updated');
                         }
                     }";
 
@@ -122,6 +131,10 @@ namespace TorleTro.UI.WebControls
                 this.Page.ClientScript.RegisterClientScriptBlock(this.GetType(), "ChosenDropDown" + this.ID, script, true);
             }
         }
+        #endregion
+
+        #region Events
+        public event EventHandler SelectedIndexChanged;
         #endregion
 
         #region Public Functions
