@@ -63,4 +63,15 @@ public class ChosenFormTests
         Assert.Equal(new[] { "Yes", "No" }, picker.Items.Cast<System.Web.UI.WebControls.ListItem>().Select(i => i.Text));
         Assert.Equal(selected, picker.SelectedValue);
     }
+
+    [Fact]
+    public void MultiSelectTakesACommaJoinedSelectedValue()
+    {
+        ChosenDropDown picker = new ChosenDropDown { MulitpleSelect = true };
+
+        picker.SelectedValue = "1,2";
+        picker.LoadDropDown(new FunClass(1, "fun", 1, DateTime.Now, 1).Options, "RunName", "RunValue", "");
+
+        Assert.Equal(new[] { "1", "2" }, picker.SelectedArray);
+    }
 }

@@ -59,7 +59,7 @@ public class GridViewPageTests
     [Fact]
     public void PagerLinkShowsThatPage()
     {
-        string grid = Callback("HPClientGridPage", pageIndex: 2);
+        string grid = Callback("HPClientGridPage", pageIndex: 2, sort: "Id,Ascending");
 
         Assert.Contains("Showing 31 to 45 of 64 entries", grid);
         Assert.Equal("31", Rows(grid)[0][0]);
@@ -122,6 +122,31 @@ public class GridViewPageTests
         Assert.Equal(25, Rows(grid).Length);
         Assert.Contains("Showing 1 to 25 of 64 entries", grid);
         Assert.Equal(new[] { 1, 2, 3 }, PageNumbers(grid));
+    }
+
+    [Theory]
+    [InlineData("HPClientGridPage", "testing", 32)]
+    [InlineData("HPClientGridPageSize", "testing", 32)]
+    [InlineData("HPClientGridSort", "testing", 32)]
+    [InlineData("HPClientGridQuickSearch", "testing", 32)]
+    [InlineData("HPClientGridQuickSearch", "", 64)]
+    public void EveryActionKeepsTheSearchAndTheSort(string action, string filter, int entries)
+    {
+        string grid = Callback(action, filter: filter, sort: "Id,Descending");
+
+        Assert.Contains("of " + entries + " entries", grid);
+        string[][] rows = Rows(grid);
+        Assert.All(rows, row => Assert.Contains(filter, row[1]));
+        int[] ids = rows.Select(row => int.Parse(row[0])).ToArray();
+        Assert.Equal(ids.OrderByDescending(id => id), ids);
+    }
+
+    [Fact]
+    public void StickyHeaderGridBindsNoRows()
+    {
+        HPClientGridView grid = new HPClientGridView { UseStickyHeader = true, DataSource = new object[0] };
+
+        Assert.Null(Record.Exception(() => grid.DataBind()));
     }
 
     private class InitGrid : HPClientGridView

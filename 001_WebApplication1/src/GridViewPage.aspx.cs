@@ -21,25 +21,31 @@ namespace WebApplication1
         }
 
         /// <summary>
-        /// Rows come back ordered by Name descending, which matches the initial sort set in
-        /// Page_Load.
+        /// Rows come back in the grid's sort, which starts as Name descending from Page_Load.
         /// </summary>
         protected void grdView_GridLoadData(object sender, TorleTro.UI.WebControls.GridViewPageLoadEventArgs e)
         {
-            var data = GetData().OrderByDescending(t => t.Name).ToList();
+            var data = GetData().OrderByDynamic(grdView.SortExpression, grdView.SortDirection).ToList();
             grdView.DataSource = data;
             grdView.DataBind();
         }
 
         /// <summary>
-        /// The page index is set before binding so the grid renders the new page from the full
-        /// list.
+        /// The page index is set before binding so the grid renders the new page from the list in
+        /// the grid's search and sort.
         /// </summary>
         protected void grdView_GridViewPaging(object sender, GridViewPageEventArgs e)
         {
             grdView.PageIndex = e.NewPageIndex;
 
-            var data = GetData();
+            // A search in force is kept: the filtering handler binds its rows, in the grid's sort.
+            if (!String.IsNullOrEmpty(grdView.SearchExpression))
+            {
+                grdView_GridViewFiltering(sender, new TorleTro.UI.WebControls.GridViewFilterEventArgs(grdView.SearchExpression));
+                return;
+            }
+
+            var data = GetData().OrderByDynamic(grdView.SortExpression, grdView.SortDirection).ToList();
             grdView.DataSource = data;
             grdView.DataBind();
         }
@@ -60,9 +66,9 @@ namespace WebApplication1
             int counter = 0;
 
             if (Int32.TryParse(e.FilterExpression, out counter))
-                data = GetData().Where(t => t.VoteCount == counter || t.Name.ToLower().Contains(e.FilterExpression.ToLower())).ToList();
+                data = GetData().Where(t => t.VoteCount == counter || t.Name.ToLower().Contains(e.FilterExpression.ToLower())).OrderByDynamic(grdView.SortExpression, grdView.SortDirection).ToList();
             else
-                data = GetData().Where(t => t.Name.ToLower().Contains(e.FilterExpression.ToLower())).ToList();
+                data = GetData().Where(t => t.Name.ToLower().Contains(e.FilterExpression.ToLower())).OrderByDynamic(grdView.SortExpression, grdView.SortDirection).ToList();
 
             grdView.DataSource = data;
             grdView.DataBind();
@@ -74,6 +80,13 @@ namespace WebApplication1
             // The grid is told the new sort column and direction, then the data is sorted the same
             // way so what is shown matches that state.
             grdView.Sort(e.SortExpression, e.SortDirection);
+            // A search in force is kept: the filtering handler binds its rows, in the grid's sort.
+            if (!String.IsNullOrEmpty(grdView.SearchExpression))
+            {
+                grdView_GridViewFiltering(sender, new TorleTro.UI.WebControls.GridViewFilterEventArgs(grdView.SearchExpression));
+                return;
+            }
+
             // SortExpression must be the name of a public property of FunClass, because it is
             // looked up by reflection.
             data = GetData().OrderByDynamic(e.SortExpression, e.SortDirection).ToList();
@@ -87,7 +100,14 @@ namespace WebApplication1
             // The new page size is set before rebinding so the grid pages the list with it.
             grdView.PageSize = e.NewPageSize;
            
-            var data = GetData();
+            // A search in force is kept: the filtering handler binds its rows, in the grid's sort.
+            if (!String.IsNullOrEmpty(grdView.SearchExpression))
+            {
+                grdView_GridViewFiltering(sender, new TorleTro.UI.WebControls.GridViewFilterEventArgs(grdView.SearchExpression));
+                return;
+            }
+
+            var data = GetData().OrderByDynamic(grdView.SortExpression, grdView.SortDirection).ToList();
             grdView.DataSource = data;
             grdView.DataBind();
         }

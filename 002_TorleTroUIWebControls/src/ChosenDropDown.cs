@@ -120,15 +120,16 @@ namespace TorleTro.UI.WebControls
                     });";
 
                 // The shared loader function uses one fixed key so it is emitted once per page
-                // however many controls use it; the call below is keyed per control ID.
+                // however many controls use it; the call below is keyed per client ID, so pickers
+                // that share an ID in repeated rows each get theirs.
                 this.Page.ClientScript.RegisterClientScriptBlock(this.GetType(), "ChosenDropDownMultiLoader", funcDef, true);
-                this.Page.ClientScript.RegisterClientScriptBlock(this.GetType(), "ChosenDropDownMulti" + this.ID, funcCall, true);
+                this.Page.ClientScript.RegisterClientScriptBlock(this.GetType(), "ChosenDropDownMulti" + this.ClientID, funcCall, true);
 
             }
             else
             {
                 string script = "$(document).ready(function () { $('#" + list.ClientID + "').chosen(); });";
-                this.Page.ClientScript.RegisterClientScriptBlock(this.GetType(), "ChosenDropDown" + this.ID, script, true);
+                this.Page.ClientScript.RegisterClientScriptBlock(this.GetType(), "ChosenDropDown" + this.ClientID, script, true);
             }
         }
         #endregion
@@ -233,12 +234,15 @@ namespace TorleTro.UI.WebControls
             }
             set
             {
-                // In multi-select mode a comma-joined value is unlikely to match a single item;
-                // the hidden field is what the client uses to restore the picker.
-                list.SelectedValue = value;
+                // In multi-select mode a comma-joined value would match no single item, so it goes
+                // only to the hidden field, which the client uses to restore the picker.
                 if (MulitpleSelect)
                 {
                     multiField.Value = value;
+                }
+                else
+                {
+                    list.SelectedValue = value;
                 }
             }
         }

@@ -489,9 +489,9 @@ namespace TorleTro.UI.WebControls
         {
             GridView.DataSource = this.DataSource;
             // The header row exists only after binding, so the sticky header setup has to follow
-            // DataBind; with no data rows HeaderRow can be null.
+            // DataBind; with no data rows HeaderRow is null and there is no header to set up.
             GridView.DataBind();
-            if(UseStickyHeader)
+            if(UseStickyHeader && GridView.HeaderRow != null)
             {
                 GridView.UseAccessibleHeader = true;
                 GridView.HeaderRow.TableSection = TableRowSection.TableHeader;
@@ -654,10 +654,10 @@ namespace TorleTro.UI.WebControls
                             }
                             ");
 
-                // Search text holding a double quote is never sent, since it would break the
-                // hand-built JSON; the searching flag is cleared instead.
+                // Search text holding a double quote or a backslash is never sent, since it would
+                // break the hand-built JSON; the searching flag is cleared instead.
                 sb.Append(@"function HPClientGridQuickSearch(clientID, uniqueID, value) {
-                                if (value.indexOf(""\"""") < 0)
+                                if (value.indexOf(""\"""") < 0 && value.indexOf(""\\"") < 0)
                                 {
                                     var myGrid = document.getElementById(clientID);                               
                                     myGrid.innerHTML = spinnerWaiter();      
@@ -844,10 +844,9 @@ namespace TorleTro.UI.WebControls
                             }
                             ");
 
-                // The key is fixed, so when several of these controls are on one page only the
-                // first script block is registered and its refreshGridView is bound to that first
-                // control.
-                this.Page.ClientScript.RegisterStartupScript(this.GetType(), "callerKeyx547", sb.ToString(), true);
+                // The key holds the client ID, so each of these controls on one page registers its
+                // own script block; refreshGridView is bound to the last one.
+                this.Page.ClientScript.RegisterStartupScript(this.GetType(), "callerKeyx547" + this.ClientID, sb.ToString(), true);
 
                 if (_allowAdvancedFilter)
                 {

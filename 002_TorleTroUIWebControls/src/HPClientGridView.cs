@@ -102,6 +102,21 @@ namespace TorleTro.UI.WebControls
             set { RGrid.GridView.PageSize = value; }
         }
 
+        public string SortExpression
+        {
+            get { return RGrid.GridView.SortExpression; }
+        }
+
+        public SortDirection SortDirection
+        {
+            get { return RGrid.GridView.SortDirection; }
+        }
+
+        public string SearchExpression
+        {
+            get { return RGrid.GridView.SearchExpression; }
+        }
+
         public bool AllowPaging
         {
             get { return RGrid.GridView.AllowPaging; }

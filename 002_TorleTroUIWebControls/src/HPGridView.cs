@@ -33,6 +33,16 @@ namespace TorleTro.UI.WebControls
             SearchExpression = searchExpression;
         }
 
+        public override string SortExpression
+        {
+            get { return _sortExpression; }
+        }
+
+        public override SortDirection SortDirection
+        {
+            get { return _sortDirection; }
+        }
+
         /// <summary>
         /// Records the sort that the bound data already has; the data itself is sorted by whoever
         /// binds it.
