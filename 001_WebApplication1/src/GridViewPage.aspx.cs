@@ -38,12 +38,8 @@ namespace WebApplication1
         {
             grdView.PageIndex = e.NewPageIndex;
 
-            // A search in force is kept: the filtering handler binds its rows, in the grid's sort.
-            if (!String.IsNullOrEmpty(grdView.SearchExpression))
-            {
-                grdView_GridViewFiltering(sender, new TorleTro.UI.WebControls.GridViewFilterEventArgs(grdView.SearchExpression));
+            if (BindSearchInForce(sender))
                 return;
-            }
 
             var data = GetData().OrderByDynamic(grdView.SortExpression, grdView.SortDirection).ToList();
             grdView.DataSource = data;
@@ -80,12 +76,8 @@ namespace WebApplication1
             // The grid is told the new sort column and direction, then the data is sorted the same
             // way so what is shown matches that state.
             grdView.Sort(e.SortExpression, e.SortDirection);
-            // A search in force is kept: the filtering handler binds its rows, in the grid's sort.
-            if (!String.IsNullOrEmpty(grdView.SearchExpression))
-            {
-                grdView_GridViewFiltering(sender, new TorleTro.UI.WebControls.GridViewFilterEventArgs(grdView.SearchExpression));
+            if (BindSearchInForce(sender))
                 return;
-            }
 
             // SortExpression must be the name of a public property of FunClass, because it is
             // looked up by reflection.
@@ -100,16 +92,25 @@ namespace WebApplication1
             // The new page size is set before rebinding so the grid pages the list with it.
             grdView.PageSize = e.NewPageSize;
            
-            // A search in force is kept: the filtering handler binds its rows, in the grid's sort.
-            if (!String.IsNullOrEmpty(grdView.SearchExpression))
-            {
-                grdView_GridViewFiltering(sender, new TorleTro.UI.WebControls.GridViewFilterEventArgs(grdView.SearchExpression));
+            if (BindSearchInForce(sender))
                 return;
-            }
 
             var data = GetData().OrderByDynamic(grdView.SortExpression, grdView.SortDirection).ToList();
             grdView.DataSource = data;
             grdView.DataBind();
+        }
+
+        /// <summary>
+        /// Keeps a search in force: the filtering handler binds its rows, in the grid's sort. With
+        /// no search it binds nothing and returns false.
+        /// </summary>
+        private bool BindSearchInForce(object sender)
+        {
+            if (String.IsNullOrEmpty(grdView.SearchExpression))
+                return false;
+
+            grdView_GridViewFiltering(sender, new TorleTro.UI.WebControls.GridViewFilterEventArgs(grdView.SearchExpression));
+            return true;
         }
 
         /// <summary>
