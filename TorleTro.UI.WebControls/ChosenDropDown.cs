@@ -88,11 +88,11 @@ namespace TorleTro.UI.WebControls
                         var ddl = $(clientID + '_selector');
                         var hdn = $(clientID + '_hidden');
 
-                        var itemVex = ddl.chosen().change(function () {
+                        var picker = ddl.chosen().change(function () {
 
-                            var gammer = itemVex.val(); var allVals = ''; var firstPass = true;
+                            var picked = picker.val(); var allVals = ''; var firstPass = true;
 
-                            $(gammer).each(function (i, v) {
+                            $(picked).each(function (i, v) {
 
                                 if (firstPass) {
                                     allVals = v;
@@ -103,15 +103,15 @@ namespace TorleTro.UI.WebControls
                             hdn.val(allVals);                    
                         });
 
-                        var holden = hdn.val();
-                        if (holden != '') {                            
-                            var array = holden.split(',')
-                            itemVex.val(array);
-                            itemVex.trigger('chosen:updated');
+                        var saved = hdn.val();
+                        if (saved != '') {                            
+                            var array = saved.split(',')
+                            picker.val(array);
+                            picker.trigger('chosen:updated');
                         }
                         else {
-                            itemVex.val([]);
-                            itemVex.trigger('chosen:updated');
+                            picker.val([]);
+                            picker.trigger('chosen:updated');
                         }
                     }";
 

@@ -162,8 +162,8 @@ namespace TorleTro.UI.WebControls
         string _tableCSS;
         public string TableCSS { get => _tableCSS; set => _tableCSS = value; }
 
-        private bool _userStickyHeader;
-        public bool UseStickyHeader { get => _userStickyHeader; set => _userStickyHeader = value; }
+        private bool _useStickyHeader;
+        public bool UseStickyHeader { get => _useStickyHeader; set => _useStickyHeader = value; }
                 
         #endregion
 
@@ -725,15 +725,15 @@ namespace TorleTro.UI.WebControls
                                 var myGrid = document.getElementById(clientID); 
                                 myGrid.innerHTML = spinnerWaiter();
 
-                                var sortingValueX = value + ',' + sortOrder;        
-                                document.getElementById(clientID + '_currentSortExpression').value = sortingValueX;
+                                var sortingValue = value + ',' + sortOrder;        
+                                document.getElementById(clientID + '_currentSortExpression').value = sortingValue;
 
                                 var currentPageIndex = document.getElementById(clientID + '_currentPageIndex').value;                                                        
                                 var currentPageSize = document.getElementById(clientID + '_currentPageSize').value; 
                                 var currentQuickSearch = document.getElementById(clientID + '_currentFilterExpression').value; 
 
                                 //do sort
-                                " + template.Replace("#ACTION#", "'{\"ActionName\":\"HPClientGridSort\",\"PageIndex\":' + currentPageIndex + ',\"FilterText\":\"' + currentQuickSearch + '\",\"Sort\":\"' + sortingValueX + '\",\"PageSize\":' + currentPageSize + '}'") + @"
+                                " + template.Replace("#ACTION#", "'{\"ActionName\":\"HPClientGridSort\",\"PageIndex\":' + currentPageIndex + ',\"FilterText\":\"' + currentQuickSearch + '\",\"Sort\":\"' + sortingValue + '\",\"PageSize\":' + currentPageSize + '}'") + @"
                                                                 
                             }
                             ");
@@ -825,9 +825,9 @@ namespace TorleTro.UI.WebControls
                     // value.
                     if(TableCSS.Contains(" "))
                     {
-                        String[] cssX = TableCSS.Split(' ');
+                        String[] cssClasses = TableCSS.Split(' ');
                         sb.Append(@"function setStickyHeader() {
-                            $('." + cssX[cssX.GetLowerBound(0)] + @"').stickyheader();
+                            $('." + cssClasses[cssClasses.GetLowerBound(0)] + @"').stickyheader();
                         }");
                     }
                     else
@@ -846,7 +846,7 @@ namespace TorleTro.UI.WebControls
 
                 // The key holds the client ID, so each of these controls on one page registers its
                 // own script block; refreshGridView is bound to the last one.
-                this.Page.ClientScript.RegisterStartupScript(this.GetType(), "callerKeyx547" + this.ClientID, sb.ToString(), true);
+                this.Page.ClientScript.RegisterStartupScript(this.GetType(), "HPClientGridScript" + this.ClientID, sb.ToString(), true);
 
                 if (_allowAdvancedFilter)
                 {

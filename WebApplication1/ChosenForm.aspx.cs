@@ -16,7 +16,7 @@ namespace WebApplication1
         {
             // The entry text is JavaScript-string-encoded so quotes or line breaks in it cannot
             // end the alert literal early.
-            this.Page.ClientScript.RegisterClientScriptBlock(this.GetType(), "dfasd", "alert('You just clicked on " + HttpUtility.JavaScriptStringEncode(ddlChosen.SelectedItem.Text) + "');", true);
+            this.Page.ClientScript.RegisterClientScriptBlock(this.GetType(), "SelectedItemAlert", "alert('You just clicked on " + HttpUtility.JavaScriptStringEncode(ddlChosen.SelectedItem.Text) + "');", true);
         }
 
         protected void ddNext_SelectedIndexChanged(object sender, EventArgs e)

@@ -57,12 +57,12 @@ namespace WebApplication1
             // The filter text is handed to the grid before the list is rebuilt.
             grdView.Search(e.FilterExpression);
 
-            // TryParse sets counter to zero when parsing fails, but counter is only read in the
-            // integer branch.
-            int counter = 0;
+            // TryParse sets voteCount to zero when parsing fails, but voteCount is only read in
+            // the integer branch.
+            int voteCount = 0;
 
-            if (Int32.TryParse(e.FilterExpression, out counter))
-                data = GetData().Where(t => t.VoteCount == counter || t.Name.ToLower().Contains(e.FilterExpression.ToLower())).OrderByDynamic(grdView.SortExpression, grdView.SortDirection).ToList();
+            if (Int32.TryParse(e.FilterExpression, out voteCount))
+                data = GetData().Where(t => t.VoteCount == voteCount || t.Name.ToLower().Contains(e.FilterExpression.ToLower())).OrderByDynamic(grdView.SortExpression, grdView.SortDirection).ToList();
             else
                 data = GetData().Where(t => t.Name.ToLower().Contains(e.FilterExpression.ToLower())).OrderByDynamic(grdView.SortExpression, grdView.SortDirection).ToList();
 

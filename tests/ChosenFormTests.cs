@@ -43,7 +43,7 @@ public class ChosenFormTests
             "ChosenDropDown1_selector", "green", "ChosenDropDown1_hidden", "green,blue");
         Assert.Contains("id=\"ChosenDropDown1_hidden\" name=\"ChosenDropDown1_hidden\" value=\"green,blue\"", page);
         // The loader restores the picker from the hidden field through Chosen's own update event.
-        Assert.Contains("itemVex.trigger('chosen:updated');", page);
+        Assert.Contains("picker.trigger('chosen:updated');", page);
 
         page = _site.Post("ChosenForm.aspx", "__EVENTTARGET", "ddNext", "ddNext", "3", "ChosenDropDown1_hidden", "");
         Assert.Contains("id=\"ChosenDropDown1_hidden\" name=\"ChosenDropDown1_hidden\" />", page);
