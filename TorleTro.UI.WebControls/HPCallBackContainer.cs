@@ -275,10 +275,6 @@ namespace TorleTro.UI.WebControls
             }
 
             //Previous
-            ImageButton pagerPrev = new ImageButton();
-            pagerPrev.ImageUrl = "~/images/button_pagingPrev.gif";
-            pagerPrev.Style.Add(HtmlTextWriterStyle.PaddingRight, "2px");
-
             if (GridView.PageIndex >= 1)
             {
                 htmlBuilder.Append("<a tabindex='0' data-click='" + template.Replace("value", (GridView.PageIndex - 1).ToString()) + "' class='previous paginate_button paginate_button'>Previous</a>");
@@ -393,10 +389,6 @@ namespace TorleTro.UI.WebControls
             }
 
             buttonCell.Style.Add(HtmlTextWriterStyle.TextAlign, "right");
-             
-            Label seperator = new Label();
-            seperator.Height = new Unit(20, UnitType.Pixel);
-            seperator.Text = " - ";
 
             btnDiv.InnerHtml = htmlBuilder.ToString();
             return btnDiv;
@@ -423,8 +415,7 @@ namespace TorleTro.UI.WebControls
                 if (PagingDiv != null)
                     PagingDiv.RenderControl(htmlWrite);
 
-                string returnGrid = stringWrite.ToString();
-                RenderText = returnGrid;
+                RenderText = stringWrite.ToString();
             }
             catch (Exception excp)
             {
@@ -515,8 +506,6 @@ namespace TorleTro.UI.WebControls
                 string template = this.Page.ClientScript.GetCallbackEventReference(this, "#ACTION#", "HPClientGridUpdateDisplay", "'" + this.ClientID + "'", "HPClientGridCallbackError", true);
                 template = "WebForm_DoCallback(uniqueID,#ACTION#,HPClientGridUpdateDisplay,clientID,HPClientGridCallbackError,true);";
 
-                string scriptReference = this.ClientID;  
-                
                 // The page size is written out on every render, so the client falls back to its
                 // default of 15 only when this field is empty.
                 hdnPageSize.Value = this.GridView.PageSize.ToString();
@@ -529,8 +518,6 @@ namespace TorleTro.UI.WebControls
                     loadStartKey = "HPClientGridLoad('" + this.ClientID + "', '" + this.UniqueID + "', true);";
                     this.Page.ClientScript.RegisterStartupScript(this.GetType(), "startCallKey_" + this.ClientID, loadStartKey, true);
                 }
-
-                string assignGridId = this.GridView.ClientID;
 
                 // The script below dereferences pCont, so a parent that is not an HPClientGridView
                 // throws, and the empty catch at the end of this method then registers nothing.
@@ -850,8 +837,7 @@ namespace TorleTro.UI.WebControls
 
                 if (_allowAdvancedFilter)
                 {
-                    string modalScript = string.Empty;
-                    modalScript = @"           
+                    string modalScript = @"           
                 function viewWebModal(Title, Url, WindowHeight, WindowWidth, Properties ) 
                 {	
 	                var o = new Object;
@@ -1037,7 +1023,7 @@ namespace TorleTro.UI.WebControls
                 // value with no comma throws on sortSplit[1].
                 string[] sortSplit = eventArgument.Sort.Split(',');
                 SortDirection sortDirection = SortDirection.Ascending;
-                if (sortSplit[1].ToString().Trim().ToLower() != sortDirection.ToString().ToLower())
+                if (sortSplit[1].Trim().ToLower() != sortDirection.ToString().ToLower())
                     sortDirection = SortDirection.Descending;
                 Sort(sortSplit[0].Trim(), sortDirection);
             }
@@ -1062,7 +1048,7 @@ namespace TorleTro.UI.WebControls
             {
                 string[] sortSplit = eventArgument.Sort.Split(',');
                 SortDirection sortDirection = SortDirection.Ascending;
-                if (sortSplit[1].ToString().Trim().ToLower() != sortDirection.ToString().ToLower())
+                if (sortSplit[1].Trim().ToLower() != sortDirection.ToString().ToLower())
                     sortDirection = SortDirection.Descending;
                 Sort(sortSplit[0].Trim(), sortDirection);
             }
@@ -1087,7 +1073,7 @@ namespace TorleTro.UI.WebControls
             {
                 string[] sortSplit = eventArgument.Sort.Split(',');
                 SortDirection sortDirection = SortDirection.Ascending;
-                if (sortSplit[1].ToString().Trim().ToLower() != sortDirection.ToString().ToLower())
+                if (sortSplit[1].Trim().ToLower() != sortDirection.ToString().ToLower())
                     sortDirection = SortDirection.Descending;
 
                 // Unlike the other actions, the sort is not applied to the grid here; it is handed
@@ -1111,7 +1097,7 @@ namespace TorleTro.UI.WebControls
             {
                 string[] sortSplit = eventArgument.Sort.Split(',');
                 SortDirection sortDirection = SortDirection.Ascending;
-                if (sortSplit[1].ToString().Trim().ToLower() != sortDirection.ToString().ToLower())
+                if (sortSplit[1].Trim().ToLower() != sortDirection.ToString().ToLower())
                     sortDirection = SortDirection.Descending;
                 Sort(sortSplit[0].Trim(), sortDirection);
             }
@@ -1128,7 +1114,7 @@ namespace TorleTro.UI.WebControls
             {
                 string[] sortSplit = eventArgument.Sort.Split(',');
                 SortDirection sortDirection = SortDirection.Ascending;
-                if (sortSplit[1].ToString().Trim().ToLower() != sortDirection.ToString().ToLower())
+                if (sortSplit[1].Trim().ToLower() != sortDirection.ToString().ToLower())
                     sortDirection = SortDirection.Descending;
                 Sort(sortSplit[0].Trim(), sortDirection);
             }
@@ -1147,7 +1133,7 @@ namespace TorleTro.UI.WebControls
             {
                 string[] sortSplit = eventArgument.Sort.Split(',');
                 SortDirection sortDirection = SortDirection.Ascending;
-                if (sortSplit[1].ToString().Trim().ToLower() != sortDirection.ToString().ToLower())
+                if (sortSplit[1].Trim().ToLower() != sortDirection.ToString().ToLower())
                     sortDirection = SortDirection.Descending;
                 Sort(sortSplit[0].Trim(), sortDirection);
             }

@@ -72,7 +72,7 @@ namespace WebApplication1
 
         protected void grdView_GridViewSorting(object sender, GridViewSortEventArgs e)
         {
-            List<FunClass> data = new List<FunClass>();
+            List<FunClass> data;
             // The grid is told the new sort column and direction, then the data is sorted the same
             // way so what is shown matches that state.
             grdView.Sort(e.SortExpression, e.SortDirection);
@@ -121,9 +121,8 @@ namespace WebApplication1
         {
             List<FunClass> _alist = new List<FunClass>();
 
-            // With the list empty, Count + Count + 1 is 1, and each later Count + 1 continues from
-            // there, so ids run 1 to 64.
-            _alist.Add(new FunClass((_alist.Count + _alist.Count + 1), "testing", 10, DateTime.Now.AddDays(-7), 1));
+            // Each id is the list's count plus one, so ids run 1 to 64.
+            _alist.Add(new FunClass((_alist.Count + 1), "testing", 10, DateTime.Now.AddDays(-7), 1));
             _alist.Add(new FunClass((_alist.Count + 1), "testing", 107, DateTime.Now.AddDays(-17), 6));
             _alist.Add(new FunClass((_alist.Count + 1), "fun times", 710, DateTime.Now.AddDays(-72), 7));
             _alist.Add(new FunClass((_alist.Count + 1), "testing", 120, DateTime.Now.AddDays(-7), 8));
