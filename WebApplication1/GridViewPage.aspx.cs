@@ -21,10 +21,14 @@ namespace WebApplication1
         }
 
         /// <summary>
-        /// Rows come back in the grid's sort, which starts as Name descending from Page_Load.
+        /// Rows come back in the grid's search and sort; the sort starts as Name descending from
+        /// Page_Load.
         /// </summary>
         protected void grdView_GridLoadData(object sender, TorleTro.UI.WebControls.GridViewPageLoadEventArgs e)
         {
+            if (BindSearchInForce(sender))
+                return;
+
             var data = GetData().OrderByDynamic(grdView.SortExpression, grdView.SortDirection).ToList();
             grdView.DataSource = data;
             grdView.DataBind();
@@ -37,13 +41,7 @@ namespace WebApplication1
         protected void grdView_GridViewPaging(object sender, GridViewPageEventArgs e)
         {
             grdView.PageIndex = e.NewPageIndex;
-
-            if (BindSearchInForce(sender))
-                return;
-
-            var data = GetData().OrderByDynamic(grdView.SortExpression, grdView.SortDirection).ToList();
-            grdView.DataSource = data;
-            grdView.DataBind();
+            grdView_GridLoadData(sender, new TorleTro.UI.WebControls.GridViewPageLoadEventArgs(true));
         }
 
         /// <summary>
@@ -91,13 +89,7 @@ namespace WebApplication1
         {
             // The new page size is set before rebinding so the grid pages the list with it.
             grdView.PageSize = e.NewPageSize;
-           
-            if (BindSearchInForce(sender))
-                return;
-
-            var data = GetData().OrderByDynamic(grdView.SortExpression, grdView.SortDirection).ToList();
-            grdView.DataSource = data;
-            grdView.DataBind();
+            grdView_GridLoadData(sender, new TorleTro.UI.WebControls.GridViewPageLoadEventArgs(true));
         }
 
         /// <summary>

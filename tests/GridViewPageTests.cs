@@ -125,6 +125,7 @@ public class GridViewPageTests
     }
 
     [Theory]
+    [InlineData("HPClientGridLoad", "testing", 32)]
     [InlineData("HPClientGridPage", "testing", 32)]
     [InlineData("HPClientGridPageSize", "testing", 32)]
     [InlineData("HPClientGridSort", "testing", 32)]
